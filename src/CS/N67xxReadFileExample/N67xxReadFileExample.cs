@@ -52,7 +52,7 @@ namespace N67xxReadFileExample
 
 				int chunk_size = 1024; //  chunk to read
 				string filename = "default.dlog"; // file to read
-				int chunk_count = 0;
+				int bytes_copied = 0;
 				int bytes_read;	 // number of bytes read from driver
 				int file_size = driver.Files.GetSize(filename);
 				byte[] all_data = new byte[file_size]; // total data read
@@ -63,8 +63,8 @@ namespace N67xxReadFileExample
 
 				for (int i=0; i < bytes_read; i++)
 				{
-					all_data[chunk_count] = data[i];
-					chunk_count++;
+					all_data[bytes_copied] = data[i];
+					bytes_copied++;
 				}
 				total_length = bytes_read;
 
@@ -75,8 +75,8 @@ namespace N67xxReadFileExample
 					{
 						for (int i=0; i < bytes_read; i++)
 						{
-							all_data[chunk_count] = data[i];
-							chunk_count++;
+							all_data[bytes_copied] = data[i];
+							bytes_copied++;
 						}
 						total_length += bytes_read;
 					}
